@@ -1,0 +1,82 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+using ZENLEREX.Win.Common;
+using ZENLEREX.Win.UserControl;
+
+namespace ZENLEREX.Win.Frm
+{
+	/// <summary>
+	/// List screen: the grid gridQuery1 with the columns of the styles InputControlsStylesCode,
+	/// filled by the server operation ServerQueryOperationObjectCode for QueryCondition. The title
+	/// bar shows the condition in its label "QueryCondition".
+	/// </summary>
+	public class FrmList : FrmBase
+	{
+		protected Panel TitleBar = new Panel();
+		protected GridInput gridQuery1 = new GridInput();
+		protected DataTable BrowseRowQueryCondition = CommonProcess.NewCondition(null, null);
+		public string InputControlsStylesCode;
+		public string ServerQueryOperationObjectCode;
+		public string QueryReturnTableName;
+		public string BrowseQueryConditionColmnsCode;
+		public DataTable QueryCondition;
+		public DataTable QueryReturnTable;
+
+		public FrmList()
+		{
+			Label ConditionLabel = new Label();
+			ConditionLabel.Name = "QueryCondition";
+			ConditionLabel.Dock = DockStyle.Fill;
+			ConditionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.TitleBar.Controls.Add(ConditionLabel);
+			this.TitleBar.Dock = DockStyle.Top;
+			this.TitleBar.Height = 22;
+			this.gridQuery1.Dock = DockStyle.Fill;
+			this.gridQuery1.AllowEditing = false;
+			this.Controls.Add(this.gridQuery1);
+			this.Controls.Add(this.TitleBar);
+			this.toolBarBase.SendToBack();
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			DataTable Styles = CommonProcess.GetInputStyles(this.InputControlsStylesCode);
+			this.gridQuery1.CreateColumns(Styles.Select());
+			base.OnLoad(e);
+		}
+
+		public void QueryOperation()
+		{
+			DataSet Input = new DataSet();
+			Input.Tables.Add(this.QueryCondition.Copy());
+			DataSet Result;
+			if(CommonFunction.ServerOperation(this.ServerQueryOperationObjectCode, Input, out Result))
+			{
+				this.QueryReturnTable = Result.Tables[this.QueryReturnTableName];
+				this.gridQuery1.GridDataSource = this.QueryReturnTable;
+			}
+			else
+			{
+				MessageWindow.Show(Result.Tables["Exception"].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+		}
+
+		/// <summary>
+		/// BrowseRowQueryCondition becomes the Name/Value row of BrowseQueryConditionColmnsCode and
+		/// the current grid row's value, or empty when no data row is current.
+		/// </summary>
+		public void UpdateBrowseRowQueryCondition()
+		{
+			this.BrowseRowQueryCondition.Rows.Clear();
+			if(this.gridQuery1.Row >= this.gridQuery1.Rows.Fixed && this.gridQuery1.Row < this.gridQuery1.Rows.Count)
+			{
+				object Value = this.gridQuery1[this.gridQuery1.Row, this.BrowseQueryConditionColmnsCode];
+				if(Value != null)
+				{
+					this.BrowseRowQueryCondition.Rows.Add(this.BrowseQueryConditionColmnsCode, Value.ToString());
+				}
+			}
+		}
+	}
+}
