@@ -24,6 +24,9 @@ namespace ExportTask.Tests
 		public static List<string> Messages = new List<string>();
 		private static Queue<KeyValuePair<Type, Action<Form>>> Steps;
 		private static List<Form> Handled;
+		private static Exception StepFailure;
+		private static Form Waiting;
+		private static DateTime WaitingSince;
 
 		public static KeyValuePair<Type, Action<Form>> On<T>(Action<T> Step) where T : Form
 		{
@@ -40,6 +43,7 @@ namespace ExportTask.Tests
 					Steps = new Queue<KeyValuePair<Type, Action<Form>>>(StepList);
 					Handled = new List<Form>();
 					Messages.Clear();
+					StepFailure = null;
 					System.Windows.Forms.Timer Tick = new System.Windows.Forms.Timer();
 					Tick.Interval = 30;
 					Tick.Tick += delegate { Next(); };
@@ -49,6 +53,10 @@ namespace ExportTask.Tests
 					Application.DoEvents();
 					Start(List);
 					Tick.Stop();
+					if(StepFailure != null)
+					{
+						throw new Exception("step failed; messages: " + string.Join(" | ", Messages.ToArray()), StepFailure);
+					}
 					if(!List.IsDisposed)
 					{
 						List.Close();
@@ -57,15 +65,15 @@ namespace ExportTask.Tests
 				}
 				catch(Exception Ex)
 				{
-					Failure = Ex;
+					Failure = StepFailure == null ? Ex : new Exception("step failed; messages: " + string.Join(" | ", Messages.ToArray()), StepFailure);
 				}
 			});
 			UiThread.SetApartmentState(ApartmentState.STA);
 			UiThread.Start();
-			Assert.True(UiThread.Join(120000), "UI thread hung");
+			Assert.True(UiThread.Join(60000), "UI thread hung");
 			if(Failure != null)
 			{
-				throw new Exception(Failure.Message, Failure);
+				throw new Exception(Failure.Message + (Failure.InnerException == null ? "" : ": " + Failure.InnerException.Message), Failure);
 			}
 		}
 
@@ -88,13 +96,35 @@ namespace ExportTask.Tests
 				Handled.Add(Top);
 				Action<Form> Step = Steps.Dequeue().Value;
 				Form Target = Top;
-				Top.BeginInvoke(new MethodInvoker(delegate { Step(Target); }));
+				Top.BeginInvoke(new MethodInvoker(delegate
+				{
+					try
+					{
+						Step(Target);
+					}
+					catch(Exception Ex)
+					{
+						StepFailure = StepFailure ?? Ex;
+						Target.Close();
+					}
+				}));
 			}
 			else if(Top is MessageWindow)
 			{
 				Handled.Add(Top);
 				Messages.Add(Top.Controls["MessageText"].Text);
 				Top.DialogResult = ((Button)Top.AcceptButton).DialogResult;
+			}
+			else if(Top.Modal && Top != Waiting)
+			{
+				Waiting = Top;
+				WaitingSince = DateTime.Now;
+			}
+			else if(Top.Modal && DateTime.Now - WaitingSince > TimeSpan.FromSeconds(5))
+			{
+				Messages.Add("unexpected " + Top.GetType().Name);
+				Handled.Add(Top);
+				Top.Close();
 			}
 		}
 

@@ -74,6 +74,7 @@ namespace ZENLEREX.Win.Frm
 					((InputComboBox)Input).SelectedIndexChanged += new EventHandler(this.Input_SelectedIndexChanged);
 				}
 			}
+			this.BillInputControlResume();
 			this.OperationState = this._OperationState;
 			base.OnLoad(e);
 		}

@@ -73,6 +73,7 @@ namespace ZENLEREX.Win.UserControl
 					{
 						Data.Rows.RemoveAt(Data.Rows.Count - 1);
 					}
+					this.Owner.Rebind();
 				}
 			}
 		}
@@ -116,7 +117,6 @@ namespace ZENLEREX.Win.UserControl
 		public void CreateColumns(DataRow[] Styles)
 		{
 			this.Styles = Styles;
-			this.Grid.DataSource = null;
 			foreach(DataRow Style in Styles)
 			{
 				string Name = Style["ControlName"].ToString();
@@ -129,6 +129,16 @@ namespace ZENLEREX.Win.UserControl
 				Column.ReadOnly = (bool)Style["ReadOnly"];
 				this.Grid.Columns.Add(Column);
 			}
+			this.Rebind();
+		}
+
+		/// <summary>
+		/// Binds the grid again, so that it shows rows added to its table by code; with the new-row
+		/// line on, Mono's grid does not show them by itself.
+		/// </summary>
+		private void Rebind()
+		{
+			this.Grid.DataSource = null;
 			this.Grid.DataSource = this.Data;
 		}
 
@@ -213,6 +223,7 @@ namespace ZENLEREX.Win.UserControl
 						this.Data.Rows.Add(Line);
 					}
 				}
+				this.Rebind();
 				this.CodeChange = false;
 			}
 		}
