@@ -132,8 +132,8 @@ namespace ZENLEREX.Win.Frm
 
 		/// <summary>
 		/// Shows the first row of Data's table MainTableName in the header, and its rows in the grid
-		/// unless Reference is set (a quote has filled the grid already). A new bill keeps its own
-		/// read-only values.
+		/// unless Reference is set (a quote has filled the grid already). A copy, shown in a new
+		/// bill, keeps the new bill's read-only values.
 		/// </summary>
 		public void BillBrowseData(DataSet Data, bool Reference)
 		{
@@ -149,7 +149,7 @@ namespace ZENLEREX.Win.Frm
 				{
 					continue;
 				}
-				if(this._OperationState != (int)OperationEnumType.Insert || !(bool)((DataRow)Input.Tag)["ReadOnly"])
+				if(Reference || this._OperationState != (int)OperationEnumType.Insert || !(bool)((DataRow)Input.Tag)["ReadOnly"])
 				{
 					CommonProcess.SetInputValue(Input, Bill.Rows[0][Input.Name]);
 				}

@@ -100,7 +100,6 @@ namespace ZENLEREX.Win.UserControl
 			this.Grid.Dock = DockStyle.Fill;
 			this.Grid.AutoGenerateColumns = false;
 			this.Grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
-			this.Grid.DataSource = this.Data;
 			this.Grid.CellValueChanged += new DataGridViewCellEventHandler(this.Grid_CellValueChanged);
 			this.Grid.DoubleClick += new EventHandler(this.Grid_DoubleClick);
 			this.SumLabel.Dock = DockStyle.Bottom;
@@ -133,13 +132,13 @@ namespace ZENLEREX.Win.UserControl
 		}
 
 		/// <summary>
-		/// Binds the grid again, so that it shows rows added to its table by code; with the new-row
-		/// line on, Mono's grid does not show them by itself.
+		/// Binds the grid to a new view of its table, so that it shows rows added by code (with the
+		/// new-row line on, Mono's grid does not) and drops the blank row that Mono's grid adds to
+		/// the old view when its cursor stands on the new-row line.
 		/// </summary>
 		private void Rebind()
 		{
-			this.Grid.DataSource = null;
-			this.Grid.DataSource = this.Data;
+			this.Grid.DataSource = new DataView(this.Data);
 		}
 
 		public int Row
@@ -163,8 +162,8 @@ namespace ZENLEREX.Win.UserControl
 		{
 			get
 			{
-				DataRowView View = this.Grid.Rows[Row - this.Rows.Fixed].DataBoundItem as DataRowView;
-				if(View == null || View[ColumnName] == DBNull.Value || View[ColumnName].ToString() == "")
+				DataRowView View = ((DataView)this.Grid.DataSource)[Row - this.Rows.Fixed];
+				if(View[ColumnName] == DBNull.Value || View[ColumnName].ToString() == "")
 				{
 					return null;
 				}
@@ -172,7 +171,7 @@ namespace ZENLEREX.Win.UserControl
 			}
 			set
 			{
-				DataRowView View = (DataRowView)this.Grid.Rows[Row - this.Rows.Fixed].DataBoundItem;
+				DataRowView View = ((DataView)this.Grid.DataSource)[Row - this.Rows.Fixed];
 				bool InCodeChange = this.CodeChange;
 				this.CodeChange = true;
 				View[ColumnName] = value == null ? DBNull.Value : value;
@@ -181,13 +180,14 @@ namespace ZENLEREX.Win.UserControl
 		}
 
 		/// <summary>
-		/// The rows that hold data, without the blank line offered for a new one.
+		/// The rows that hold data (a new line once the user has begun it), without the blank line
+		/// offered for a new one.
 		/// </summary>
 		public int AvailabilityDataRows
 		{
 			get
 			{
-				return this.Grid.Rows.Count - (this.Grid.AllowUserToAddRows ? 1 : 0);
+				return ((DataView)this.Grid.DataSource).Count;
 			}
 		}
 
@@ -301,7 +301,12 @@ namespace ZENLEREX.Win.UserControl
 		private void ApplyEditState()
 		{
 			this.Grid.ReadOnly = !this._AllowEditing;
-			this.Grid.AllowUserToAddRows = this._AllowEditing && this._ShowInsert && !this._ShowFixedRowInput;
+			bool AddRows = this._AllowEditing && this._ShowInsert && !this._ShowFixedRowInput;
+			if(this.Grid.AllowUserToAddRows != AddRows)
+			{
+				this.Grid.AllowUserToAddRows = AddRows;
+				this.Rebind();
+			}
 			this.Grid.AllowUserToDeleteRows = this._AllowEditing && !this._ShowFixedRowInput;
 			foreach(DataRow Style in this.Styles)
 			{
