@@ -140,6 +140,7 @@ namespace ExportTask.Tests
 				Assert.Equal("ACME", Text(Bill, "CusCode"));
 				Assert.Equal("", Text(Bill, "CheckerName"));
 				Assert.Equal("G1", Grid(Bill)[1, "GoodsCode"]);
+				Assert.Equal(1, Grid(Bill).AvailabilityDataRows);
 				Ui.Click(Bill, "SaveButton");
 				Assert.Equal("2", Value("SELECT count(*) FROM \"ExportTaskLine\""));
 				Assert.Equal("", Value("SELECT COALESCE(\"Checker\", '') FROM \"ExportTask\" WHERE \"ExportTaskMainID\" <> 901"));

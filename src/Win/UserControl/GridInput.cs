@@ -107,6 +107,7 @@ namespace ZENLEREX.Win.UserControl
 			this.SumLabel.Visible = false;
 			this.Controls.Add(this.Grid);
 			this.Controls.Add(this.SumLabel);
+			this.Rebind();
 			this.ApplyEditState();
 		}
 
