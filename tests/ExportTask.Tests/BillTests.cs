@@ -77,6 +77,15 @@ namespace ExportTask.Tests
 		}
 
 		[Fact]
+		public void RoundingIsHalfAwayFromZero()
+		{
+			Assert.Equal(2.35m, ZENLEREX.Win.Common.CommonFunction.MoneyDeci(2.345m));
+			Assert.Equal(-2.35m, ZENLEREX.Win.Common.CommonFunction.MoneyDeci(-2.345m));
+			Assert.Equal(1.13m, ZENLEREX.Win.Common.CommonFunction.NumberDeci(1.125m));
+			Assert.Equal(0.1235m, ZENLEREX.Win.Common.CommonFunction.UnitPriceDeci(0.12345m));
+		}
+
+		[Fact]
 		public void LineCalculationsRateChangeAndLetterOfCredit()
 		{
 			Open("AddButton", 0, delegate(Ft_ExportTaskBill Bill)
@@ -184,6 +193,8 @@ namespace ExportTask.Tests
 				Ui.Click(Bill, "QuitButton");
 				Assert.Equal("", Text(Bill, "ExportTaskCode"));
 				Assert.Empty(Ui.Messages);
+				Ui.Click(Bill, "DelButton");
+				Assert.Equal("当前无可操作的单据！", Ui.Messages[0]);
 			});
 		}
 

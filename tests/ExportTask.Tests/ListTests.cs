@@ -104,7 +104,8 @@ namespace ExportTask.Tests
 			{
 				Ui.Click(List, "AddButton");
 				Ui.Key(List, Keys.F5);
-				Assert.Equal(new string[] {"您没有此项操作的权限！", "您没有此项操作的权限！"}, Ui.Messages.ToArray());
+				Ui.Click(List, "CopyButton");
+				Assert.Equal(new string[] {"您没有此项操作的权限！", "您没有此项操作的权限！", "您没有此项操作的权限！"}, Ui.Messages.ToArray());
 				foreach(Form Open in Application.OpenForms)
 				{
 					Assert.False(Open is Ft_ExportTaskBill);
