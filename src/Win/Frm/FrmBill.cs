@@ -194,21 +194,24 @@ namespace ZENLEREX.Win.Frm
 						Bill.Columns.Add(Input.Name);
 					}
 				}
+				DataRow Header = Bill.NewRow();
+				foreach(Control Input in this.HeaderPanel.Controls)
+				{
+					string Value = Input.Tag == null ? "" : CommonProcess.GetInputValue(Input);
+					if(Value != "")
+					{
+						Header[Input.Name] = Value;
+					}
+				}
 				for(int i = 0; i < Math.Max(this.Grid.AvailabilityDataRows, 1); i++)
 				{
 					DataRow Row = Bill.NewRow();
+					Row.ItemArray = Header.ItemArray;
 					foreach(DataColumn Column in Lines.Columns)
 					{
 						if(i < this.Grid.AvailabilityDataRows && this.Grid[i + this.Grid.Rows.Fixed, Column.ColumnName] != null)
 						{
 							Row[Column.ColumnName] = this.Grid[i + this.Grid.Rows.Fixed, Column.ColumnName];
-						}
-					}
-					foreach(Control Input in this.HeaderPanel.Controls)
-					{
-						if(Input.Tag != null && CommonProcess.GetInputValue(Input) != "")
-						{
-							Row[Input.Name] = CommonProcess.GetInputValue(Input);
 						}
 					}
 					Bill.Rows.Add(Row);

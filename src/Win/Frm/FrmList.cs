@@ -48,18 +48,27 @@ namespace ZENLEREX.Win.Frm
 
 		public void QueryOperation()
 		{
-			DataSet Input = new DataSet();
-			Input.Tables.Add(this.QueryCondition.Copy());
 			DataSet Result;
-			if(CommonFunction.ServerOperation(this.ServerQueryOperationObjectCode, Input, out Result))
+			if(this.ConditionOperation(this.ServerQueryOperationObjectCode, this.QueryCondition, out Result))
 			{
 				this.QueryReturnTable = Result.Tables[this.QueryReturnTableName];
 				this.gridQuery1.GridDataSource = this.QueryReturnTable;
 			}
-			else
+		}
+
+		/// <summary>
+		/// Sends Condition to the server operation ObjectCode; a refusal is shown and gives false.
+		/// </summary>
+		protected bool ConditionOperation(string ObjectCode, DataTable Condition, out DataSet Result)
+		{
+			DataSet Input = new DataSet();
+			Input.Tables.Add(Condition.Copy());
+			if(CommonFunction.ServerOperation(ObjectCode, Input, out Result))
 			{
-				MessageWindow.Show(Result.Tables["Exception"].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return true;
 			}
+			MessageWindow.Show(Result.Tables["Exception"].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			return false;
 		}
 
 		/// <summary>

@@ -48,18 +48,12 @@ namespace ZENLEREX.Win.Frm
 			{
 				return;
 			}
-			DataSet Input = new DataSet();
-			Input.Tables.Add(this.BrowseRowQueryCondition.Copy());
 			DataSet Result;
-			if(CommonFunction.ServerOperation(this.ServerSelectOperationObjectCode, Input, out Result))
+			if(this.ConditionOperation(this.ServerSelectOperationObjectCode, this.BrowseRowQueryCondition, out Result))
 			{
 				Result.Tables[0].TableName = this.GridName;
 				this.SelectData = Result;
 				this.Close();
-			}
-			else
-			{
-				MessageWindow.Show(Result.Tables["Exception"].Rows[0]["Message"].ToString(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
