@@ -626,6 +626,7 @@ namespace ZENLEREX.Client.Ft
 
 		private void QuitButtonOperation()
 		{
+			HWFlag = false;
 			OperationState = (int)OperationEnumType.Browse;
 			BillInputControlResume();
 			//刷新当前数据;
@@ -776,9 +777,9 @@ namespace ZENLEREX.Client.Ft
 					MGrid[i ,"WholeMoneyCap"] = null;
 
 				if(MGrid[i,"TaxUnitPrice"] != null)
-					TaxUnitPrice = ZENLEREX.Win.Common.CommonFunction.MoneyDeci(decimal.Parse(MGrid[i,"TaxUnitPrice"].ToString()));
+					TaxUnitPrice = ZENLEREX.Win.Common.CommonFunction.UnitPriceDeci(decimal.Parse(MGrid[i,"TaxUnitPrice"].ToString()));
 				if(TaxUnitPrice != 0)
-					MGrid[i ,"TaxUnitPriceCap"] = ZENLEREX.Win.Common.CommonFunction.MoneyDeci(TaxUnitPrice*AccRate);
+					MGrid[i ,"TaxUnitPriceCap"] = ZENLEREX.Win.Common.CommonFunction.UnitPriceDeci(TaxUnitPrice*AccRate);
 				else
 					MGrid[i ,"TaxUnitPriceCap"] = null;
 			}
@@ -1113,12 +1114,13 @@ namespace ZENLEREX.Client.Ft
 				case System.Windows.Forms.Keys.F5:
 					if(AddButton.Enabled) 
 					{
-						// F5 checks rights the same way as the toolbar Add button but only runs
-						// ControlAccRate, not UptateInputControlStateData or the year and period
-						// setup.
+						// F5 checks rights and starts a new bill the same way as the toolbar Add
+						// button.
 						if(!SecurityOperation(sender,AddButton.Tag.ToString())) return;
 						OperationState=(int)OperationEnumType.Insert;
-						ControlAccRate();
+						UptateInputControlStateData();
+						FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Year.ToString();
+						FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Month.ToString();
 					}
 				break;
 				case System.Windows.Forms.Keys.F3:

@@ -84,7 +84,7 @@ namespace ZENLEREX.Client.Ft
 		{
 			if(FindControl("SJDate").Text.ToString().Trim()=="")
 			{
-				MessageWindow.Show("\"预计发货日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				MessageWindow.Show("\"实际发货日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{

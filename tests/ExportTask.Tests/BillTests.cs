@@ -114,6 +114,20 @@ namespace ExportTask.Tests
 		}
 
 		[Fact]
+		public void RateChangeKeepsTheFourPlacesOfTheUnitPrice()
+		{
+			Open("AddButton", 0, delegate(Ft_ExportTaskBill Bill)
+			{
+				Ui.Type(Bill.FindControl("AccRate"), "7.5");
+				Ui.Cell(Grid(Bill), 1, "Quantity", "2");
+				Ui.Cell(Grid(Bill), 1, "TaxUnitPrice", "1.2345");
+				Assert.Equal("9.2588", Grid(Bill)[1, "TaxUnitPriceCap"]);
+				Ui.Type(Bill.FindControl("AccRate"), "7.50");
+				Assert.Equal("9.2588", Grid(Bill)[1, "TaxUnitPriceCap"]);
+			});
+		}
+
+		[Fact]
 		public void BrowsePagesThroughTheListToItsEnds()
 		{
 			Task(901, "T1", null);

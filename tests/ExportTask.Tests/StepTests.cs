@@ -10,19 +10,19 @@ namespace ExportTask.Tests
 	public class StepTests : DbTest
 	{
 		[Theory]
-		[InlineData("YFButton", "PayDate", "2026-12-20", "议付成功！", true)]
-		[InlineData("JHButton", "OverDate", "2026-12-21", "结汇成功！", true)]
-		[InlineData("CdButton", "CdDate", "2026-12-22", "执行成功！", true)]
-		[InlineData("DrawBackButton", "DrawBackCode", "TS001", "执行成功！", true)]
-		[InlineData("YJButton", "YJDate", "2026-12-23", "执行成功！", false)]
-		[InlineData("SJButton", "SJDate", "2026-12-24", "执行成功！", false)]
-		public void StepRefusesABlankEntryAndStoresItsValue(string Button, string Entry, string Input, string Done, bool Approved)
+		[InlineData("YFButton", "PayDate", "议付日期", "2026-12-20", "议付成功！", true)]
+		[InlineData("JHButton", "OverDate", "结汇日期", "2026-12-21", "结汇成功！", true)]
+		[InlineData("CdButton", "CdDate", "初定船期", "2026-12-22", "执行成功！", true)]
+		[InlineData("DrawBackButton", "DrawBackCode", "退税发票号", "TS001", "执行成功！", true)]
+		[InlineData("YJButton", "YJDate", "预计发货日期", "2026-12-23", "执行成功！", false)]
+		[InlineData("SJButton", "SJDate", "实际发货日期", "2026-12-24", "执行成功！", false)]
+		public void StepRefusesABlankEntryAndStoresItsValue(string Button, string Entry, string Caption, string Input, string Done, bool Approved)
 		{
 			BillTests.Task(901, "T1", Approved ? "admin" : null);
 			BillTests.Open("BrowseButton", 1, delegate(Ft_ExportTaskBill Bill)
 			{
 				Ui.Click(Bill, Button);
-				Assert.EndsWith("不能为空！", Ui.Messages[0]);
+				Assert.Equal("\"" + Caption + "\"不能为空！", Ui.Messages[0]);
 				Assert.Equal(Done, Ui.Messages[1]);
 				Ui.Click(Bill, Button);
 				Assert.Equal(2, Ui.Messages.Count);
@@ -75,6 +75,22 @@ namespace ExportTask.Tests
 				Assert.Equal((int)FrmBill.OperationEnumType.Browse, Bill.OperationState);
 			});
 			Assert.Equal("K1 D/P admin 1", Value("SELECT \"ContractCode\" || ' ' || \"PayFeeType\" || ' ' || \"Checker\" || ' ' || (SELECT count(*) FROM \"ExportTaskLine\") FROM \"ExportTask\""));
+		}
+
+		[Fact]
+		public void CancelledGoodsEditLeavesALaterEditToTheUpdate()
+		{
+			BillTests.Task(901, "T1", "admin");
+			BillTests.Open("BrowseButton", 1, delegate(Ft_ExportTaskBill Bill)
+			{
+				Ui.Click(Bill, "HWButton");
+				Ui.Click(Bill, "QuitButton");
+				Ui.Click(Bill, "AbandonCheckButton");
+				Ui.Click(Bill, "UpdateButton");
+				Ui.Type(Bill.FindControl("CusCode"), "C009");
+				Ui.Click(Bill, "SaveButton");
+			});
+			Assert.Equal("C009", Value("SELECT \"CusCode\" FROM \"ExportTask\""));
 		}
 	}
 }
