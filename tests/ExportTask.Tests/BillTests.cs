@@ -128,6 +128,26 @@ namespace ExportTask.Tests
 		}
 
 		[Fact]
+		public void TypedLinesFollowOneAnotherAndAreSavedInOrder()
+		{
+			Open("AddButton", 0, delegate(Ft_ExportTaskBill Bill)
+			{
+				Ui.Type(Bill.FindControl("CusCode"), "C002");
+				Ui.Type(Bill.FindControl("ForeignCurrCode"), "EUR");
+				Ui.Type(Bill.FindControl("AccRate"), "7.5");
+				Ui.Cell(Grid(Bill), 1, "GoodsCode", "G1");
+				Ui.Cell(Grid(Bill), 1, "Quantity", "3");
+				Ui.Cell(Grid(Bill), 1, "TaxUnitPrice", "2");
+				Ui.Cell(Grid(Bill), 2, "GoodsCode", "B2");
+				Ui.Cell(Grid(Bill), 2, "Quantity", "4");
+				Ui.Cell(Grid(Bill), 2, "TaxUnitPrice", "1.5");
+				Assert.Equal(2, Grid(Bill).AvailabilityDataRows);
+				Ui.Click(Bill, "SaveButton");
+			});
+			Assert.Equal("1 G1 45.00|2 B2 45.00", Value("SELECT string_agg(\"LineNo\" || ' ' || \"GoodsCode\" || ' ' || \"WholeMoneyCap\", '|' ORDER BY \"LineNo\") FROM \"ExportTaskLine\""));
+		}
+
+		[Fact]
 		public void BrowsePagesThroughTheListToItsEnds()
 		{
 			Task(901, "T1", null);
@@ -164,8 +184,9 @@ namespace ExportTask.Tests
 				Assert.Equal("", Text(Bill, "CheckerName"));
 				Assert.Equal("G1", Grid(Bill)[1, "GoodsCode"]);
 				Assert.Equal(1, Grid(Bill).AvailabilityDataRows);
+				Ui.Cell(Grid(Bill), 2, "GoodsCode", "G2");
 				Ui.Click(Bill, "SaveButton");
-				Assert.Equal("2", Value("SELECT count(*) FROM \"ExportTaskLine\""));
+				Assert.Equal("3", Value("SELECT count(*) FROM \"ExportTaskLine\""));
 				Assert.Equal("", Value("SELECT COALESCE(\"Checker\", '') FROM \"ExportTask\" WHERE \"ExportTaskMainID\" <> 901"));
 			});
 		}

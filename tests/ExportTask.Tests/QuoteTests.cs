@@ -45,6 +45,37 @@ namespace ExportTask.Tests
 			Assert.Equal("K1 2", Value("SELECT \"ContractCode\" || ' ' || (SELECT count(*) FROM \"ExportTaskLine\") FROM \"ExportTask\""));
 		}
 
+		/// <summary>
+		/// After a quoted task is saved, a new one (新增 or F5) and the edit of a task without a
+		/// quote take typed lines, and the quote's totals are gone.
+		/// </summary>
+		[Fact]
+		public void TasksAfterAQuotedOneTakeTypedLinesAndShowNoOldTotals()
+		{
+			BillTests.Task(901, "T1", null);
+			BillTests.Open("AddButton", 1, delegate(Ft_ExportTaskBill Bill)
+			{
+				Label Totals = (Label)Ui.Field(BillTests.Grid(Bill), "SumLabel");
+				Ui.Click(Bill, "QuoteButton");
+				Ui.Click(Bill, "SaveButton");
+				Ui.Click(Bill, "AddButton");
+				Assert.False(Totals.Visible);
+				Ui.Cell(BillTests.Grid(Bill), 1, "GoodsCode", "N1");
+				Assert.Equal(1, BillTests.Grid(Bill).AvailabilityDataRows);
+				Ui.Click(Bill, "QuitButton");
+				Ui.Key(Bill, Keys.F5);
+				Assert.Equal(DateTime.Today.Year + "/" + DateTime.Today.Month, BillTests.Text(Bill, "QueryKjYear") + "/" + BillTests.Text(Bill, "QueryPeriod"));
+				Ui.Cell(BillTests.Grid(Bill), 1, "GoodsCode", "N1");
+				Assert.Equal(1, BillTests.Grid(Bill).AvailabilityDataRows);
+				Ui.Click(Bill, "QuoteButton");
+				Ui.Click(Bill, "QuitButton");
+				Ui.Click(Bill, "HeadRowButton");
+				Ui.Click(Bill, "UpdateButton");
+				Ui.Cell(BillTests.Grid(Bill), 2, "GoodsCode", "N2");
+				Assert.Equal(2, BillTests.Grid(Bill).AvailabilityDataRows);
+			}, Pick<Ft_ExportReferContractDsc>(), Pick<Ft_ExportReferContractDsc>());
+		}
+
 		[Fact]
 		public void CreditFillsTheTaskLocksTheCompanyAndIsSaved()
 		{

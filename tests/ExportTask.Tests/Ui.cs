@@ -192,16 +192,19 @@ namespace ExportTask.Tests
 		}
 
 		/// <summary>
-		/// Enters Text in a grid cell as the user does; Row counts the fixed row.
+		/// Types Text into a grid cell as the user does: the cell becomes current, its editing
+		/// control takes the text, and the cell is left. Row counts the fixed row; the row after the
+		/// last is the new line.
 		/// </summary>
 		public static void Cell(GridInput Grid, int Row, string Column, string Text)
 		{
 			DataGridView View = (DataGridView)Field(Grid, "Grid");
-			while(Grid.AvailabilityDataRows < Row)
-			{
-				Grid.Rows.Count = Grid.Rows.Count + 1;
-			}
-			View.Rows[Row - Grid.Rows.Fixed].Cells[Column].Value = Text;
+			View.Focus();
+			View.CurrentCell = View.Rows[Row - Grid.Rows.Fixed].Cells[Column];
+			Assert.True(View.BeginEdit(true));
+			View.EditingControl.Text = Text;
+			Assert.True(View.EndEdit());
+			Application.DoEvents();
 		}
 	}
 

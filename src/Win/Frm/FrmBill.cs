@@ -132,8 +132,9 @@ namespace ZENLEREX.Win.Frm
 
 		/// <summary>
 		/// Shows the first row of Data's table MainTableName in the header, and its rows in the grid
-		/// unless Reference is set (a quote has filled the grid already). A copy, shown in a new
-		/// bill, keeps the new bill's read-only values.
+		/// unless Reference is set (a quote has filled the grid already and fixes its lines); the
+		/// grid then takes new lines again, whatever was quoted before. A copy, shown in a new bill,
+		/// keeps the new bill's read-only values.
 		/// </summary>
 		public void BillBrowseData(DataSet Data, bool Reference)
 		{
@@ -157,6 +158,8 @@ namespace ZENLEREX.Win.Frm
 			if(!Reference)
 			{
 				this.Grid.GridDataSource = Bill;
+				this.Grid.ShowFixedRowInput = false;
+				this.Grid.ShowInsert = true;
 			}
 			this.Loading = false;
 		}

@@ -9,7 +9,8 @@ namespace ZENLEREX.Win.UserControl
 	/// <summary>
 	/// Grid of the lines of a bill or of a list, its columns from the styles of one grid. Row
 	/// numbers count the fixed header row: the first data row is Rows.Fixed. A cell without a
-	/// value reads as null.
+	/// value reads as null. The lines are held by the grid itself (Mono's grid bound to a table
+	/// adds a blank row and then refuses to edit the next new line).
 	/// </summary>
 	public class GridInput : System.Windows.Forms.Panel, ISupportInitialize
 	{
@@ -64,16 +65,15 @@ namespace ZENLEREX.Win.UserControl
 				}
 				set
 				{
-					DataTable Data = this.Owner.Data;
-					while(Data.Rows.Count < value - this.Fixed)
+					this.Owner.BlankRows = value - this.Fixed;
+					while(this.Owner.Grid.Columns.Count > 0 && this.Owner.AvailabilityDataRows < value - this.Fixed)
 					{
-						Data.Rows.Add(Data.NewRow());
+						this.Owner.Grid.Rows.Add();
 					}
-					while(Data.Rows.Count > Math.Max(value - this.Fixed, 0))
+					while(this.Owner.AvailabilityDataRows > Math.Max(value - this.Fixed, 0))
 					{
-						Data.Rows.RemoveAt(Data.Rows.Count - 1);
+						this.Owner.Grid.Rows.RemoveAt(this.Owner.AvailabilityDataRows - 1);
 					}
-					this.Owner.Rebind();
 				}
 			}
 		}
@@ -86,7 +86,10 @@ namespace ZENLEREX.Win.UserControl
 		public GridRows Rows;
 		private DataGridView Grid = new DataGridView();
 		private Label SumLabel = new Label();
-		private DataTable Data = new DataTable();
+		/// <summary>
+		/// The data rows last asked for through Rows.Count, added once the columns exist.
+		/// </summary>
+		private int BlankRows = 0;
 		private DataRow[] Styles = new DataRow[0];
 		private bool _AllowEditing = true;
 		private bool _ShowInsert = true;
@@ -99,7 +102,6 @@ namespace ZENLEREX.Win.UserControl
 			this.Rows = new GridRows(this);
 			this.Grid.Dock = DockStyle.Fill;
 			this.Grid.AutoGenerateColumns = false;
-			this.Grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
 			this.Grid.CellValueChanged += new DataGridViewCellEventHandler(this.Grid_CellValueChanged);
 			this.Grid.DoubleClick += new EventHandler(this.Grid_DoubleClick);
 			this.SumLabel.Dock = DockStyle.Bottom;
@@ -107,7 +109,6 @@ namespace ZENLEREX.Win.UserControl
 			this.SumLabel.Visible = false;
 			this.Controls.Add(this.Grid);
 			this.Controls.Add(this.SumLabel);
-			this.Rebind();
 			this.ApplyEditState();
 		}
 
@@ -120,26 +121,14 @@ namespace ZENLEREX.Win.UserControl
 			foreach(DataRow Style in Styles)
 			{
 				string Name = Style["ControlName"].ToString();
-				this.Data.Columns.Add(Name);
 				DataGridViewTextBoxColumn Column = new DataGridViewTextBoxColumn();
 				Column.Name = Name;
-				Column.DataPropertyName = Name;
 				Column.HeaderText = Style["Caption"].ToString();
 				Column.Visible = Style["Kind"].ToString() != "hidden";
 				Column.ReadOnly = (bool)Style["ReadOnly"];
 				this.Grid.Columns.Add(Column);
 			}
-			this.Rebind();
-		}
-
-		/// <summary>
-		/// Binds the grid to a new view of its table, so that it shows rows added by code (with the
-		/// new-row line on, Mono's grid does not) and drops the blank row that Mono's grid adds to
-		/// the old view when its cursor stands on the new-row line.
-		/// </summary>
-		private void Rebind()
-		{
-			this.Grid.DataSource = new DataView(this.Data);
+			this.Rows.Count = this.Rows.Fixed + this.BlankRows;
 		}
 
 		public int Row
@@ -163,19 +152,18 @@ namespace ZENLEREX.Win.UserControl
 		{
 			get
 			{
-				DataRowView View = ((DataView)this.Grid.DataSource)[Row - this.Rows.Fixed];
-				if(View[ColumnName] == DBNull.Value || View[ColumnName].ToString() == "")
+				object Value = this.Grid.Rows[Row - this.Rows.Fixed].Cells[ColumnName].Value;
+				if(Value == null || Value == DBNull.Value || Value.ToString() == "")
 				{
 					return null;
 				}
-				return View[ColumnName];
+				return Value.ToString();
 			}
 			set
 			{
-				DataRowView View = ((DataView)this.Grid.DataSource)[Row - this.Rows.Fixed];
 				bool InCodeChange = this.CodeChange;
 				this.CodeChange = true;
-				View[ColumnName] = value == null ? DBNull.Value : value;
+				this.Grid.Rows[Row - this.Rows.Fixed].Cells[ColumnName].Value = value == null ? null : value.ToString();
 				this.CodeChange = InCodeChange;
 			}
 		}
@@ -188,49 +176,63 @@ namespace ZENLEREX.Win.UserControl
 		{
 			get
 			{
-				return ((DataView)this.Grid.DataSource).Count;
+				return this.Grid.Rows.Count - (this.Grid.NewRowIndex < 0 ? 0 : 1);
 			}
 		}
 
 		/// <summary>
-		/// Setting it loads the grid's columns from the given table's rows; rows without any value
-		/// in the grid's columns are left out.
+		/// The data rows as a table of the grid's columns. Setting it loads the grid's columns from
+		/// the given table's rows, leaving out rows without any value in them, and hides the totals.
 		/// </summary>
 		public DataTable GridDataSource
 		{
 			get
 			{
 				this.Grid.EndEdit();
-				return this.Data;
+				DataTable Data = new DataTable();
+				foreach(DataGridViewColumn Column in this.Grid.Columns)
+				{
+					Data.Columns.Add(Column.Name);
+				}
+				for(int i = this.Rows.Fixed; i < this.Rows.Count; i++)
+				{
+					DataRow Line = Data.NewRow();
+					foreach(DataColumn Column in Data.Columns)
+					{
+						Line[Column.ColumnName] = this[i, Column.ColumnName];
+					}
+					Data.Rows.Add(Line);
+				}
+				return Data;
 			}
 			set
 			{
 				this.CodeChange = true;
-				this.Data.Rows.Clear();
+				this.Grid.Rows.Clear();
 				foreach(DataRow Source in value.Rows)
 				{
-					DataRow Line = this.Data.NewRow();
+					object[] Line = new object[this.Grid.Columns.Count];
 					bool HasValue = false;
-					foreach(DataColumn Column in this.Data.Columns)
+					foreach(DataGridViewColumn Column in this.Grid.Columns)
 					{
-						if(value.Columns.Contains(Column.ColumnName) && Source[Column.ColumnName].ToString() != "")
+						if(value.Columns.Contains(Column.Name) && Source[Column.Name].ToString() != "")
 						{
-							Line[Column.ColumnName] = Source[Column.ColumnName].ToString();
+							Line[Column.Index] = Source[Column.Name].ToString();
 							HasValue = true;
 						}
 					}
 					if(HasValue)
 					{
-						this.Data.Rows.Add(Line);
+						this.Grid.Rows.Add(Line);
 					}
 				}
-				this.Rebind();
+				this.SumLabel.Visible = false;
 				this.CodeChange = false;
 			}
 		}
 
 		/// <summary>
-		/// Shows under the grid the total of each money column.
+		/// Shows under the grid the total of each money column; a user's edit then updates it.
 		/// </summary>
 		public void SumOperation()
 		{
@@ -303,11 +305,12 @@ namespace ZENLEREX.Win.UserControl
 		{
 			this.Grid.ReadOnly = !this._AllowEditing;
 			bool AddRows = this._AllowEditing && this._ShowInsert && !this._ShowFixedRowInput;
-			if(this.Grid.AllowUserToAddRows != AddRows)
+			if(!AddRows && this.Grid.CurrentCellAddress.Y == this.Grid.NewRowIndex)
 			{
-				this.Grid.AllowUserToAddRows = AddRows;
-				this.Rebind();
+				// Mono's grid never offers a new line again once it is taken away under the cursor.
+				this.Grid.CurrentCell = null;
 			}
+			this.Grid.AllowUserToAddRows = AddRows;
 			this.Grid.AllowUserToDeleteRows = this._AllowEditing && !this._ShowFixedRowInput;
 			foreach(DataRow Style in this.Styles)
 			{
@@ -325,6 +328,10 @@ namespace ZENLEREX.Win.UserControl
 			try
 			{
 				this.RowChange(this, new RowChangeEventArgs(e.RowIndex + this.Rows.Fixed, this.Grid.Columns[e.ColumnIndex].Name));
+				if(this.SumLabel.Visible)
+				{
+					this.SumOperation();
+				}
 			}
 			finally
 			{
