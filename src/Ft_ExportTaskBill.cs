@@ -720,6 +720,7 @@ namespace ZENLEREX.Client.Ft
 				ZENLEREX.Client.Ft.Ft_ExportReferContractDsc ReferDsc= new ZENLEREX.Client.Ft.Ft_ExportReferContractDsc();
 				ReferDsc.GridName = "Grid";
 				ReferDsc.ShowDialog();
+				ReferDsc.Dispose();
 				if(ReferDsc.SelectData != null)
 				{
 					ZENLEREX.Win.UserControl.GridInput MGrid = (ZENLEREX.Win.UserControl.GridInput)FindControl(GridInputName);
@@ -972,6 +973,7 @@ namespace ZENLEREX.Client.Ft
 			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskHX HXOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskHX();
 			HXOperation.ShowDialog();
+			HXOperation.Dispose();
 			if(HXOperation.CancelCode == null || HXOperation.CancelDate == null)
 				return;
 			System.Data.DataTable TmpTable = new System.Data.DataTable("Condition");
@@ -1013,6 +1015,7 @@ namespace ZENLEREX.Client.Ft
 			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskYF YFOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskYF();
 			YFOperation.ShowDialog();
+			YFOperation.Dispose();
 
 			if(YFOperation.PayDate == null)
 				return;
@@ -1049,6 +1052,7 @@ namespace ZENLEREX.Client.Ft
 			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskJH JHOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskJH();
 			JHOperation.ShowDialog();
+			JHOperation.Dispose();
 
 			if(JHOperation.OverDate == null)
 				return;
@@ -1363,6 +1367,7 @@ namespace ZENLEREX.Client.Ft
 			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskYJ YJOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskYJ();
 			YJOperation.ShowDialog();
+			YJOperation.Dispose();
 
 			if(YJOperation.YJDate == null)
 				return;
@@ -1399,6 +1404,7 @@ namespace ZENLEREX.Client.Ft
 			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskSJ SJOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskSJ();
 			SJOperation.ShowDialog();
+			SJOperation.Dispose();
 
 			if(SJOperation.SJDate == null)
 				return;
@@ -1435,6 +1441,7 @@ namespace ZENLEREX.Client.Ft
 			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskCd CdOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskCd();
 			CdOperation.ShowDialog();
+			CdOperation.Dispose();
 
 			if(CdOperation.CdDate == null)
 				return;
@@ -1500,6 +1507,7 @@ namespace ZENLEREX.Client.Ft
 			ZENLEREX.Client.Ft.Ft_ExportReferContractDsc ReferDsc= new ZENLEREX.Client.Ft.Ft_ExportReferContractDsc();
 			ReferDsc.GridName = "Grid";
 			ReferDsc.ShowDialog();
+			ReferDsc.Dispose();
 			if(ReferDsc.SelectData != null)
 			{
 				ZENLEREX.Win.UserControl.GridInput MGrid = (ZENLEREX.Win.UserControl.GridInput)FindControl(GridInputName);
@@ -1526,6 +1534,7 @@ namespace ZENLEREX.Client.Ft
 			ZENLEREX.Client.Ft.Ft_ExportReferCreditDsc ReferDsc= new ZENLEREX.Client.Ft.Ft_ExportReferCreditDsc();
 			ReferDsc.GridName = "Grid";
 			ReferDsc.ShowDialog();
+			ReferDsc.Dispose();
 			if(ReferDsc.SelectData != null)
 			{
 				ZENLEREX.Win.UserControl.GridInput MGrid = (ZENLEREX.Win.UserControl.GridInput)FindControl(GridInputName);
@@ -1567,6 +1576,7 @@ namespace ZENLEREX.Client.Ft
             string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
             ZENLEREX.Client.Ft.Ft_ExportTaskDrawBack DrawBackOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskDrawBack();
             DrawBackOperation.ShowDialog();
+            DrawBackOperation.Dispose();
 
             if (DrawBackOperation.DrawBackCode == null)
                 return;

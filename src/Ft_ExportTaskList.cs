@@ -188,6 +188,7 @@ namespace ZENLEREX.Client.Ft
 			else
 			{
 				tF.ShowDialog();
+				tF.Dispose();
 			}
 		}
 
@@ -222,6 +223,7 @@ namespace ZENLEREX.Client.Ft
 					else
 					{
 						tF.ShowDialog();
+						tF.Dispose();
 					}
 				}
 			}
@@ -234,6 +236,7 @@ namespace ZENLEREX.Client.Ft
 			{
 				Ft_ExportTaskQc tQC=new Ft_ExportTaskQc();
 				tQC.ShowDialog();
+				tQC.Dispose();
 				// A null condition leaves the current list and the title unchanged.
 				if(tQC.QueryCondition!=null)
 				{
@@ -321,7 +324,7 @@ namespace ZENLEREX.Client.Ft
 				//查询
 			else if(e.KeyCode==System.Windows.Forms.Keys.F&&((System.Windows.Forms.Control.ModifierKeys&System.Windows.Forms.Keys.Control)==System.Windows.Forms.Keys.Control))
 			{
-				if(this.BrowseButton.Enabled==false)
+				if(this.QueryButton.Enabled==false)
 				{
 					return;
 				}
