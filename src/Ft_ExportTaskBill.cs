@@ -37,8 +37,8 @@ namespace ZENLEREX.Client.Ft
 		private System.Windows.Forms.ToolBarButton CdButton;
 		private System.Windows.Forms.ToolBarButton HWButton;
         private System.Windows.Forms.ContextMenu QuoteMenu;
-        private System.Windows.Forms.MenuItem menuExit;
-        private System.Windows.Forms.MenuItem menuOut;
+        private System.Windows.Forms.MenuItem menuExportContract;
+        private System.Windows.Forms.MenuItem menuCredit;
         private System.Windows.Forms.ToolBarButton DrawBackButton;
 
 		/// <summary> 
@@ -109,8 +109,8 @@ namespace ZENLEREX.Client.Ft
             CdButton = new System.Windows.Forms.ToolBarButton();
             HWButton = new System.Windows.Forms.ToolBarButton();
             QuoteMenu = new System.Windows.Forms.ContextMenu();
-            this.menuExit = new System.Windows.Forms.MenuItem();
-            this.menuOut = new System.Windows.Forms.MenuItem();
+            this.menuExportContract = new System.Windows.Forms.MenuItem();
+            this.menuCredit = new System.Windows.Forms.MenuItem();
             DrawBackButton = new System.Windows.Forms.ToolBarButton();
             this.imageListBase.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListBase.ImageStream")));
             this.toolBarBase.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
@@ -330,20 +330,20 @@ namespace ZENLEREX.Client.Ft
             // QuoteMenu
             // 
             this.QuoteMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuExit,
-            this.menuOut});
+            this.menuExportContract,
+            this.menuCredit});
             // 
-            // menuExit
+            // menuExportContract
             // 
-            this.menuExit.Index = 0;
-            this.menuExit.Text = "出口合同";
-            this.menuExit.Click += new System.EventHandler(this.menuExit_Click);
+            this.menuExportContract.Index = 0;
+            this.menuExportContract.Text = "出口合同";
+            this.menuExportContract.Click += new System.EventHandler(this.menuExportContract_Click);
             // 
-            // menuOut
+            // menuCredit
             // 
-            this.menuOut.Index = 1;
-            this.menuOut.Text = "信用证";
-            this.menuOut.Click += new System.EventHandler(this.menuOut_Click);
+            this.menuCredit.Index = 1;
+            this.menuCredit.Text = "信用证";
+            this.menuCredit.Click += new System.EventHandler(this.menuCredit_Click);
             // 
             // DrawBackButton
             // 
@@ -1502,7 +1502,7 @@ namespace ZENLEREX.Client.Ft
 		/// <summary>
 		/// Same steps as QuoteButtonOperation, for export contracts.
 		/// </summary>
-		private void menuExit_Click(object sender, System.EventArgs e)
+		private void menuExportContract_Click(object sender, System.EventArgs e)
 		{
 			ZENLEREX.Client.Ft.Ft_ExportReferContractDsc ReferDsc= new ZENLEREX.Client.Ft.Ft_ExportReferContractDsc();
 			ReferDsc.GridName = "Grid";
@@ -1529,7 +1529,7 @@ namespace ZENLEREX.Client.Ft
 		/// Same steps for letters of credit; here the company is locked when CreditMainID has a
 		/// value.
 		/// </summary>
-		private void menuOut_Click(object sender, System.EventArgs e)
+		private void menuCredit_Click(object sender, System.EventArgs e)
 		{
 			ZENLEREX.Client.Ft.Ft_ExportReferCreditDsc ReferDsc= new ZENLEREX.Client.Ft.Ft_ExportReferCreditDsc();
 			ReferDsc.GridName = "Grid";

@@ -81,7 +81,7 @@ namespace ExportTask.Tests
 		{
 			BillTests.Open("AddButton", 0, delegate(Ft_ExportTaskBill Bill)
 			{
-				((MenuItem)Ui.Field(Bill, "menuOut")).PerformClick();
+				((MenuItem)Ui.Field(Bill, "menuCredit")).PerformClick();
 				Assert.Equal("G3", BillTests.Grid(Bill)[1, "GoodsCode"]);
 				Assert.Equal("LC77 L/C", BillTests.Text(Bill, "OriginalCreditCode") + " " + BillTests.Text(Bill, "PayFeeType"));
 				Assert.False(Bill.FindControl("CompanyID").Enabled);
@@ -95,7 +95,7 @@ namespace ExportTask.Tests
 		{
 			BillTests.Open("AddButton", 0, delegate(Ft_ExportTaskBill Bill)
 			{
-				((MenuItem)Ui.Field(Bill, "menuExit")).PerformClick();
+				((MenuItem)Ui.Field(Bill, "menuExportContract")).PerformClick();
 				Assert.Equal("", BillTests.Text(Bill, "ContractCode"));
 				Assert.Equal(0, BillTests.Grid(Bill).AvailabilityDataRows);
 				Assert.True(Bill.FindControl("CompanyID").Enabled);
