@@ -735,7 +735,7 @@ namespace ZENLEREX.Client.Ft
 						((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = true;
 					else
 						((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = false;
-					UptateInputControlStateData();
+					UpdateInputControlStateData();
 					MGrid.SumOperation();
 				}
 		}
@@ -791,7 +791,7 @@ namespace ZENLEREX.Client.Ft
 		/// inserts and a locked company. CreditMainID counts as unset when it is "0" or "null".
 		/// Ends by setting whether the rate can be edited.
 		/// </summary>
-		private void UptateInputControlStateData()
+		private void UpdateInputControlStateData()
 		{
 			if((((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text !="" && ((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text !="null") 
 				|| (((ZENLEREX.Win.UserControl.MyInputText)FindControl("CreditMainID")).Text !="0" && ((ZENLEREX.Win.UserControl.MyInputText)FindControl("CreditMainID")).Text !="null")) 
@@ -888,7 +888,7 @@ namespace ZENLEREX.Client.Ft
 			{
 				case "AddButton": //新增
 					this.OperationState=(int)OperationEnumType.Insert;
-					UptateInputControlStateData();
+					UpdateInputControlStateData();
 
 					// The year and period are set after the state change, which may already have
 					// filled in the bill number.
@@ -1122,7 +1122,7 @@ namespace ZENLEREX.Client.Ft
 						// button.
 						if(!SecurityOperation(sender,AddButton.Tag.ToString())) return;
 						OperationState=(int)OperationEnumType.Insert;
-						UptateInputControlStateData();
+						UpdateInputControlStateData();
 						FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Year.ToString();
 						FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Month.ToString();
 					}
@@ -1520,7 +1520,7 @@ namespace ZENLEREX.Client.Ft
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = true;
 				else
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = false;
-				UptateInputControlStateData();
+				UpdateInputControlStateData();
 				MGrid.SumOperation();
 			}
 		}
@@ -1547,7 +1547,7 @@ namespace ZENLEREX.Client.Ft
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = false;
 				else
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = true;
-				UptateInputControlStateData();
+				UpdateInputControlStateData();
 				MGrid.SumOperation();
 			}
 		}
