@@ -68,7 +68,7 @@ namespace ZENLEREX.Client.Ft
             ((System.ComponentModel.ISupportInitialize)(this.gridQuery1)).BeginInit();
             this.gridQuery1.Name = "gridQuery1";
             this.gridQuery1.Rows.Count = 2;
-            this.gridQuery1.DoubleClick += new System.EventHandler(this.gridBaseSetQuery_DoubleClick);
+            this.gridQuery1.DoubleClick += new System.EventHandler(this.gridQuery1_DoubleClick);
             // 
             // toolBarBase
             // 
@@ -84,7 +84,7 @@ namespace ZENLEREX.Client.Ft
             this.ExitButton});
             this.toolBarBase.Name = "toolBarBase";
             this.toolBarBase.Size = new System.Drawing.Size(1176, 43);
-            this.toolBarBase.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.BaseSettoolBar_ButtonClick);
+            this.toolBarBase.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBarBase_ButtonClick);
             // 
             // imageListBase
             // 
@@ -177,8 +177,8 @@ namespace ZENLEREX.Client.Ft
 			Ft_ExportTaskBill tF=new Ft_ExportTaskBill();
 			tF.QueryCondition=this.BrowseRowQueryCondition;
 			tF.QueryData=this.QueryReturnTable;
-			// OperationState 0 opens a new bill. Copy also passes 0, but with Copy set to true.
-			tF.OperationState=0;
+			// Insert opens a new bill. Copy also passes Insert, but with Copy set to true.
+			tF.OperationState=(int)FrmBill.OperationEnumType.Insert;
 			// Inside an MDI host the bill opens as a modeless child. Without one it is modal.
 			if(this.MdiParent!=null)
 			{
@@ -259,12 +259,12 @@ namespace ZENLEREX.Client.Ft
 			}
 		}
 
-		private void gridBaseSetQuery_DoubleClick(object sender, System.EventArgs e)
+		private void gridQuery1_DoubleClick(object sender, System.EventArgs e)
 		{
-			BrowseRowOperation(2,false);
+			BrowseRowOperation((int)FrmBill.OperationEnumType.Browse,false);
 		}
 
-		private void BaseSettoolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		private void toolBarBase_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			// Separators have no Tag, so clicks on them stop here.
 			if(e.Button.Tag==null)
@@ -280,13 +280,13 @@ namespace ZENLEREX.Client.Ft
 			switch(e.Button.Tag.ToString())
 			{
 				case "CopyButton":
-					BrowseRowOperation(0,true);
+					BrowseRowOperation((int)FrmBill.OperationEnumType.Insert,true);
 					break;
 				case "AddButton":
 					AddRowOperation();
 					break;
 				case "BrowseButton":
-					BrowseRowOperation(2,false);
+					BrowseRowOperation((int)FrmBill.OperationEnumType.Browse,false);
 					break;
 				case "RefreshButton":
 					QueryButtonOperation(false);
@@ -343,7 +343,7 @@ namespace ZENLEREX.Client.Ft
 					return;
 				}
 
-				BrowseRowOperation(0,true);
+				BrowseRowOperation((int)FrmBill.OperationEnumType.Insert,true);
 			}
 		}
 
