@@ -53,7 +53,7 @@ namespace ZENLEREX.Client.Ft
 			this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
 			this.ClientSize = new System.Drawing.Size(346, 229);
 			this.InputControlsStylesCode = "Ft_ExportTaskSJ";
-			this.Name = "Ft_ExportTaskYF";
+			this.Name = "Ft_ExportTaskSJ";
 			this.StateExplain = false;
 		}
 		#endregion
