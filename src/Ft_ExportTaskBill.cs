@@ -731,7 +731,7 @@ namespace ZENLEREX.Client.Ft
 					this.BillBrowseData(ReferDsc.SelectData,true);
 					// A document taken from a contract keeps its company; without a contract the
 					// company can still be chosen.
-					if(((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text =="" || ((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text =="null") 
+					if(FindControl("ContractCode").Text =="" || FindControl("ContractCode").Text =="null") 
 						((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = true;
 					else
 						((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = false;
@@ -793,8 +793,8 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void UpdateInputControlStateData()
 		{
-			if((((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text !="" && ((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text !="null") 
-				|| (((ZENLEREX.Win.UserControl.MyInputText)FindControl("CreditMainID")).Text !="0" && ((ZENLEREX.Win.UserControl.MyInputText)FindControl("CreditMainID")).Text !="null")) 
+			if((FindControl("ContractCode").Text !="" && FindControl("ContractCode").Text !="null") 
+				|| (FindControl("CreditMainID").Text !="0" && FindControl("CreditMainID").Text !="null")) 
 			{
 				((ZENLEREX.Win.UserControl.GridInput)FindControl(GridInputName)).ShowFixedRowInput = true;
 				((ZENLEREX.Win.UserControl.GridInput)FindControl(GridInputName)).ShowInsert = false;
@@ -892,8 +892,8 @@ namespace ZENLEREX.Client.Ft
 
 					// The year and period are set after the state change, which may already have
 					// filled in the bill number.
-					FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Year.ToString();
-					FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Month.ToString();
+					FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text).Year.ToString();
+					FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text).Month.ToString();
 
 				break;
 				case "UpdateButton":
@@ -970,7 +970,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void HX()
 		{
-			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskHX HXOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskHX();
 			HXOperation.ShowDialog();
 			HXOperation.Dispose();
@@ -1012,7 +1012,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void YF()
 		{
-			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskYF YFOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskYF();
 			YFOperation.ShowDialog();
 			YFOperation.Dispose();
@@ -1049,7 +1049,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void JH()
 		{
-			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskJH JHOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskJH();
 			JHOperation.ShowDialog();
 			JHOperation.Dispose();
@@ -1090,8 +1090,8 @@ namespace ZENLEREX.Client.Ft
 		{
 			if(OperationState!=(int)OperationEnumType.Browse)
 			{
-				FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Year.ToString();
-				FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Month.ToString();
+				FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text).Year.ToString();
+				FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text).Month.ToString();
 			}
 			ControlAccRate();
 
@@ -1123,8 +1123,8 @@ namespace ZENLEREX.Client.Ft
 						if(!SecurityOperation(sender,AddButton.Tag.ToString())) return;
 						OperationState=(int)OperationEnumType.Insert;
 						UpdateInputControlStateData();
-						FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Year.ToString();
-						FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Month.ToString();
+						FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text).Year.ToString();
+						FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text).Month.ToString();
 					}
 				break;
 				case System.Windows.Forms.Keys.F3:
@@ -1289,19 +1289,18 @@ namespace ZENLEREX.Client.Ft
 			// grid untouched.
 			if(ObjectName.Name == "ForeignCurrCode" || ObjectName.Name == "AccRate")
 			{
-				string RateText = FindControl("AccRate").Text.ToString().Trim();
+				string RateText = FindControl("AccRate").Text.Trim();
 				if(RateText != "" && RateText != "null")
 				{
-					decimal Rate= decimal.Parse(RateText);
-					AccRateChange(Rate);
+					AccRateChange(decimal.Parse(RateText));
 				}
 			}
 			// The query year and period follow the bill date's year and month. DateTime.Parse
 			// throws if the date text cannot be parsed.
 			if(ObjectName.Name == "BillDate")
 			{
-				FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Year.ToString();
-				FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text.ToString()).Month.ToString();
+				FindControl("QueryKjYear").Text = DateTime.Parse(FindControl("BillDate").Text).Year.ToString();
+				FindControl("QueryPeriod").Text = DateTime.Parse(FindControl("BillDate").Text).Month.ToString();
 			}
 		}
 
@@ -1364,7 +1363,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void YJButtonOperation()
 		{
-			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskYJ YJOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskYJ();
 			YJOperation.ShowDialog();
 			YJOperation.Dispose();
@@ -1401,7 +1400,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void SJButtonOperation()
 		{
-			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskSJ SJOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskSJ();
 			SJOperation.ShowDialog();
 			SJOperation.Dispose();
@@ -1438,7 +1437,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void CdButtonOperation()
 		{
-			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+			string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
 			ZENLEREX.Client.Ft.Ft_ExportTaskCd CdOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskCd();
 			CdOperation.ShowDialog();
 			CdOperation.Dispose();
@@ -1516,7 +1515,7 @@ namespace ZENLEREX.Client.Ft
 				ReferDsc.SelectData.Tables[0].TableName = this.MainTableName;
 				MGrid.ReferenceDataOperation = false;
 				this.BillBrowseData(ReferDsc.SelectData,true);
-				if(((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text =="" || ((ZENLEREX.Win.UserControl.MyInputText)FindControl("ContractCode")).Text =="null") 
+				if(FindControl("ContractCode").Text =="" || FindControl("ContractCode").Text =="null") 
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = true;
 				else
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = false;
@@ -1543,7 +1542,7 @@ namespace ZENLEREX.Client.Ft
 				ReferDsc.SelectData.Tables[0].TableName = this.MainTableName;
 				MGrid.ReferenceDataOperation = false;
 				this.BillBrowseData(ReferDsc.SelectData,true);
-				if(((ZENLEREX.Win.UserControl.MyInputText)FindControl("CreditMainID")).Text !="" && ((ZENLEREX.Win.UserControl.MyInputText)FindControl("CreditMainID")).Text !="null") 
+				if(FindControl("CreditMainID").Text !="" && FindControl("CreditMainID").Text !="null") 
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = false;
 				else
 					((ZENLEREX.Win.UserControl.InputComboBox)FindControl("CompanyID")).Enabled = true;
@@ -1559,7 +1558,7 @@ namespace ZENLEREX.Client.Ft
 		/// </summary>
 		private void Ft_ExportTaskBill_InputComboBoxSelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if(FindControl("PayFeeType").Text.ToString().Trim()=="L/C")
+			if(FindControl("PayFeeType").Text.Trim()=="L/C")
 				((ZENLEREX.Win.UserControl.MyInputText)FindControl("OriginalCreditCode")).ReadOnly = false;
 			else
 			{
@@ -1573,7 +1572,7 @@ namespace ZENLEREX.Client.Ft
         /// </summary>
         private void DrawBackOperation()
         {
-            string ExportTaskMainID = FindControl("ExportTaskMainID").Text.ToString().Trim();
+            string ExportTaskMainID = FindControl("ExportTaskMainID").Text.Trim();
             ZENLEREX.Client.Ft.Ft_ExportTaskDrawBack DrawBackOperation = new ZENLEREX.Client.Ft.Ft_ExportTaskDrawBack();
             DrawBackOperation.ShowDialog();
             DrawBackOperation.Dispose();

@@ -81,13 +81,13 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("CdDate").Text.ToString().Trim()=="")
+			if(FindControl("CdDate").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"初定船期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{
-				_CdDate=FindControl("CdDate").Text.ToString().Trim();
+				_CdDate=FindControl("CdDate").Text.Trim();
 				this.Close();
 			}
 		}

@@ -81,13 +81,13 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("DrawBackCode").Text.ToString().Trim()=="")
+			if(FindControl("DrawBackCode").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"退税发票号\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{
-				_DrawBackCode=FindControl("DrawBackCode").Text.ToString().Trim();
+				_DrawBackCode=FindControl("DrawBackCode").Text.Trim();
 				this.Close();
 			}
 		}

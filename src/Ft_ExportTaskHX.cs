@@ -97,7 +97,7 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("CancelCode").Text.ToString().Trim()=="")
+			if(FindControl("CancelCode").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"核销单号\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
@@ -105,14 +105,14 @@ namespace ZENLEREX.Client.Ft
 			{
 				// The code is stored before the date is checked, so CancelCode can already hold a
 				// value while the dialog stays open for a blank date.
-				_CancelCode=FindControl("CancelCode").Text.ToString().Trim();
-				if(FindControl("CancelDate").Text.ToString().Trim()=="")
+				_CancelCode=FindControl("CancelCode").Text.Trim();
+				if(FindControl("CancelDate").Text.Trim()=="")
 				{
 					MessageWindow.Show("\"核销日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 				}
 				else
 				{
-					_CancelDate=FindControl("CancelDate").Text.ToString().Trim();
+					_CancelDate=FindControl("CancelDate").Text.Trim();
 					this.Close();
 				}
 			}

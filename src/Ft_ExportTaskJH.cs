@@ -86,13 +86,13 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("OverDate").Text.ToString().Trim()=="")
+			if(FindControl("OverDate").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"结汇日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{
-				_OverDate=FindControl("OverDate").Text.ToString().Trim();
+				_OverDate=FindControl("OverDate").Text.Trim();
 				this.Close();
 			}
 		}

@@ -82,13 +82,13 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("SJDate").Text.ToString().Trim()=="")
+			if(FindControl("SJDate").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"实际发货日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{
-				_SJDate=FindControl("SJDate").Text.ToString().Trim();
+				_SJDate=FindControl("SJDate").Text.Trim();
 				this.Close();
 			}
 		}

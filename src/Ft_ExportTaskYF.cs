@@ -86,13 +86,13 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("PayDate").Text.ToString().Trim()=="")
+			if(FindControl("PayDate").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"议付日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{
-				_PayDate=FindControl("PayDate").Text.ToString().Trim();
+				_PayDate=FindControl("PayDate").Text.Trim();
 				this.Close();
 			}
 		}

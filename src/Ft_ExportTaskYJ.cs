@@ -81,13 +81,13 @@ namespace ZENLEREX.Client.Ft
 
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
-			if(FindControl("YJDate").Text.ToString().Trim()=="")
+			if(FindControl("YJDate").Text.Trim()=="")
 			{
 				MessageWindow.Show("\"预计发货日期\"不能为空！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
 			else
 			{
-				_YJDate=FindControl("YJDate").Text.ToString().Trim();
+				_YJDate=FindControl("YJDate").Text.Trim();
 				this.Close();
 			}
 		}
