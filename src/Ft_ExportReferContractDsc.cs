@@ -12,7 +12,7 @@ namespace ZENLEREX.Client.Ft
 		{
 			this.Text = "引用出口合同";
 			this.InputControlsStylesCode = "Ft_ExportReferContractDsc";
-			this.BrowseQueryConditionColmnsCode = "ContractCode";
+			this.BrowseQueryConditionColumnsCode = "ContractCode";
 			this.ServerQueryOperationObjectCode = "Ft_ExportReferContract_Query";
 			this.ServerSelectOperationObjectCode = "Ft_ExportReferContract_Select";
 		}

@@ -12,7 +12,7 @@ namespace ZENLEREX.Client.Ft
 		{
 			this.Text = "引用信用证";
 			this.InputControlsStylesCode = "Ft_ExportReferCreditDsc";
-			this.BrowseQueryConditionColmnsCode = "CreditMainID";
+			this.BrowseQueryConditionColumnsCode = "CreditMainID";
 			this.ServerQueryOperationObjectCode = "Ft_ExportReferCredit_Query";
 			this.ServerSelectOperationObjectCode = "Ft_ExportReferCredit_Select";
 		}

@@ -154,7 +154,7 @@ namespace ZENLEREX.Client.Ft
             // Ft_ExportTaskList
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
-            this.BrowseQueryConditionColmnsCode = "ExportTaskMainID";
+            this.BrowseQueryConditionColumnsCode = "ExportTaskMainID";
             this.ClientSize = new System.Drawing.Size(592, 323);
             this.InputControlsStylesCode = "Ft_ExportTaskList";
             this.Name = "Ft_ExportTaskList";
@@ -203,7 +203,7 @@ namespace ZENLEREX.Client.Ft
 			}
 			else
 			{
-				if(gridQuery1[this.gridQuery1.Row,this.BrowseQueryConditionColmnsCode]==null||gridQuery1[this.gridQuery1.Row,this.BrowseQueryConditionColmnsCode].ToString().Trim()=="0")
+				if(gridQuery1[this.gridQuery1.Row,this.BrowseQueryConditionColumnsCode]==null||gridQuery1[this.gridQuery1.Row,this.BrowseQueryConditionColumnsCode].ToString().Trim()=="0")
 				{
 					return;
 				}

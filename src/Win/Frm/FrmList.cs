@@ -19,7 +19,7 @@ namespace ZENLEREX.Win.Frm
 		public string InputControlsStylesCode;
 		public string ServerQueryOperationObjectCode;
 		public string QueryReturnTableName;
-		public string BrowseQueryConditionColmnsCode;
+		public string BrowseQueryConditionColumnsCode;
 		public DataTable QueryCondition;
 		public DataTable QueryReturnTable;
 
@@ -72,7 +72,7 @@ namespace ZENLEREX.Win.Frm
 		}
 
 		/// <summary>
-		/// BrowseRowQueryCondition becomes the Name/Value row of BrowseQueryConditionColmnsCode and
+		/// BrowseRowQueryCondition becomes the Name/Value row of BrowseQueryConditionColumnsCode and
 		/// the current grid row's value, or empty when no data row is current.
 		/// </summary>
 		public void UpdateBrowseRowQueryCondition()
@@ -80,10 +80,10 @@ namespace ZENLEREX.Win.Frm
 			this.BrowseRowQueryCondition.Rows.Clear();
 			if(this.gridQuery1.Row >= this.gridQuery1.Rows.Fixed && this.gridQuery1.Row < this.gridQuery1.Rows.Count)
 			{
-				object Value = this.gridQuery1[this.gridQuery1.Row, this.BrowseQueryConditionColmnsCode];
+				object Value = this.gridQuery1[this.gridQuery1.Row, this.BrowseQueryConditionColumnsCode];
 				if(Value != null)
 				{
-					this.BrowseRowQueryCondition.Rows.Add(this.BrowseQueryConditionColmnsCode, Value.ToString());
+					this.BrowseRowQueryCondition.Rows.Add(this.BrowseQueryConditionColumnsCode, Value.ToString());
 				}
 			}
 		}

@@ -7,7 +7,7 @@ namespace ZENLEREX.Win.Frm
 {
 	/// <summary>
 	/// Pick dialog for a quote: lists what ServerQueryOperationObjectCode returns; 确定 or a
-	/// double-click sends the picked row's BrowseQueryConditionColmnsCode to
+	/// double-click sends the picked row's BrowseQueryConditionColumnsCode to
 	/// ServerSelectOperationObjectCode, whose one table becomes SelectData, named GridName.
 	/// SelectData stays null when nothing is picked.
 	/// </summary>
